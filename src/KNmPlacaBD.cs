@@ -74,12 +74,14 @@ namespace KNmPlacaBD
        
         /// <summary>
         /// Stores both values so InicializaServer can build a new channel after a failure. Each
-        /// call replaces com with a fresh proxy.
+        /// call aborts the previous proxy and replaces com with a fresh one.
         /// </summary>
         public void Set_Appserver(String valueA, String valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            if (com != null)
+                ((System.ServiceModel.IClientChannel)com).Abort();
             com = new KactusDiscovery.ServiceWrapper<ServiceReference.IKNmPlacaWCF>(valueA, valueB).Channel;
         }
 
@@ -116,13 +118,12 @@ namespace KNmPlacaBD
              
                 
             }
-            catch (System.TimeoutException)
+            catch (System.TimeoutException e)
             {
-                
+                // The server may have applied the delta before the timeout, so it is not sent again.
                 InicializaServer();
 
-                var retVar = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                return retVar == null ? DBNull.Value : retVar;
+                throw new COMException(e.GetType().FullName + Message);
             }
             catch (Exception e)
             {
@@ -614,18 +615,12 @@ namespace KNmPlacaBD
               
 
             }
-            catch (System.TimeoutException )
+            catch (System.TimeoutException e)
             {
-                
-
+                // The server may have run the statement before the timeout, so it is not sent again.
                 InicializaServer();
 
-                var pDataIN1 = (Object[])pDataIN;
-                Object[] pDataOUT1;
-                var retvar = com.EjecutarSQL(pDataIN1, out pDataOUT1, out pStError);
-                pDataOUT = pDataOUT1;
-                return retvar;
-              
+                throw new COMException(e.GetType().FullName + "  " + Message);
             }
             catch (Exception e)
             {

@@ -1,6 +1,8 @@
 using System;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
+using System.Threading;
 using KNmPlacaBD;
 using KNmPlacaServidor;
 using Xunit;
@@ -70,6 +72,26 @@ namespace KNmPlacaBD.Tests
             param = DBNull.Value;
             Assert.Equal("1;Ana\n2;Luis\n3;Ana María", placa.AS_GetRecords("clientes", -1, out recs, 0, null, ref param, ref owner));
             Assert.Equal(3, recs);
+        }
+
+        [Fact]
+        public void ApplyUpdates_TiempoAgotado_NoReenviaElDelta()
+        {
+            Ingresar();
+            var canal = (IContextChannel)typeof(KNmPlaca).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(placa);
+            canal.OperationTimeout = TimeSpan.FromMilliseconds(300);
+            // The server holds its rows for a second, so it applies the delta after the client gave up.
+            var filas = typeof(Servidor).GetField("Providers", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            var tomado = new ManualResetEventSlim();
+            var ocupado = new Thread(() => { lock (filas) { tomado.Set(); Thread.Sleep(1000); } });
+            ocupado.Start();
+            tomado.Wait();
+            Assert.Throws<COMException>(() => Aplicar("pagos", "P1;100"));
+            ocupado.Join();
+            Thread.Sleep(500);
+            int recs;
+            object param = "", owner = null;
+            Assert.Equal("P1;100", placa.AS_GetRecords("pagos", -1, out recs, 0, "", ref param, ref owner));
         }
 
         [Fact]
