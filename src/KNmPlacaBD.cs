@@ -33,7 +33,7 @@ namespace KNmPlacaBD
         /// other member or the call fails with a null reference.
         /// </summary>
         ServiceReference.IKNmPlacaWCF com;
-        String Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
+        String InactivityMessage = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
 
         
@@ -123,7 +123,7 @@ namespace KNmPlacaBD
                 // The server may have applied the delta before the timeout, so it is not sent again.
                 InicializaServer();
 
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + InactivityMessage);
             }
             catch (Exception e)
             {
@@ -218,9 +218,9 @@ namespace KNmPlacaBD
             }
             catch (System.TimeoutException e)
             {
-                // Message is the fixed inactivity text, so the client sees the type name followed
-                // directly by that text, not the underlying error.
-                throw new COMException(e.GetType().FullName + Message);
+                // The client sees the type name followed directly by the fixed inactivity text, not
+                // the underlying error.
+                throw new COMException(e.GetType().FullName + InactivityMessage);
             }
             catch (Exception e)
             {
@@ -248,7 +248,7 @@ namespace KNmPlacaBD
             }
             catch (System.TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + InactivityMessage);
             }
             catch (Exception e)
             {
@@ -276,7 +276,7 @@ namespace KNmPlacaBD
             }
             catch (System.TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + InactivityMessage);
             }
             catch (Exception e)
             {
@@ -306,7 +306,7 @@ namespace KNmPlacaBD
             }
             catch (System.TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + InactivityMessage);
             }
             catch (Exception e)
             {
@@ -338,7 +338,7 @@ namespace KNmPlacaBD
             }
             catch (System.TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + InactivityMessage);
             }
             catch (Exception e)
             {
@@ -418,11 +418,11 @@ namespace KNmPlacaBD
             {
                 // Generic does not reconnect. Both a dropped connection and a timeout report the
                 // inactivity message.
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + InactivityMessage);
             }
             catch (System.TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + InactivityMessage);
             }
             catch (Exception e)
             {
@@ -447,11 +447,11 @@ namespace KNmPlacaBD
             {
                 // These methods reconnect on no failure. They add two spaces between the type name
                 // and the text, unlike the AS_ methods.
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + InactivityMessage);
             }
             catch (System.TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception e)
             {
@@ -476,11 +476,11 @@ namespace KNmPlacaBD
             }
             catch (System.ServiceModel.CommunicationException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + InactivityMessage);
             }
             catch (System.TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception e)
             {
@@ -508,11 +508,11 @@ namespace KNmPlacaBD
             }
             catch (System.ServiceModel.CommunicationException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + InactivityMessage);
             }
             catch (System.TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception e)
             {
@@ -539,11 +539,11 @@ namespace KNmPlacaBD
             }
             catch (System.ServiceModel.CommunicationException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + InactivityMessage);
             }
             catch (System.TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception e)
             {
@@ -569,11 +569,11 @@ namespace KNmPlacaBD
             }
             catch (System.ServiceModel.CommunicationException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + InactivityMessage);
             }
             catch (System.TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception e)
             {
@@ -620,7 +620,7 @@ namespace KNmPlacaBD
                 // The server may have run the statement before the timeout, so it is not sent again.
                 InicializaServer();
 
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception e)
             {
