@@ -360,9 +360,8 @@ namespace KNmPlacaBD
                 // Kept before the cast so InicializaServer can replay exactly what the client
                 // sent, even if the cast below throws.
                 g_data_in = p_data_in;
-                Object[] p_data_in1 = (Object[])p_data_in;
                 Object[] p_data_out1;
-                var retVar = com.ProgramLogin(p_data_in1, out p_data_out1, out p_txtError);
+                var retVar = com.ProgramLogin((Object[])p_data_in, out p_data_out1, out p_txtError);
                 p_data_out = p_data_out1;
                 return retVar;
             }
@@ -467,7 +466,6 @@ namespace KNmPlacaBD
             try
             {
                 com.ActualizarSalidas(pStCodProg);
-                return ;
             }
 
             catch (System.ServiceModel.FaultException e)
@@ -495,11 +493,9 @@ namespace KNmPlacaBD
 
             try
             {
-                Object[] pArrPrograma1 = (Object[])pArrPrograma;
                 Object[] pDataOUT1;
-                com.BuscarPathProgramaArreglo(pArrPrograma1, pStParams, pStTipUsua, pStCodUsua, out pDataOUT1);
+                com.BuscarPathProgramaArreglo((Object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out pDataOUT1);
                 pDataOUT = pDataOUT1;
-                return;
             }
 
             catch (System.ServiceModel.FaultException e)
@@ -527,10 +523,7 @@ namespace KNmPlacaBD
 
             try
             {
-                Object[] pDataIN1 = (Object[])pDataIN;
-                var retvar = com.GenerarRMT(pDataIN1);
-                
-                return retvar;
+                return com.GenerarRMT((Object[])pDataIN);
             }
 
             catch (System.ServiceModel.FaultException e)
@@ -558,9 +551,7 @@ namespace KNmPlacaBD
 
             try
             {
-                Object[] pDataIN1 = (Object[])pDataIN;
-                com.AsignaEmpresa(pDataIN1);
-                return ;
+                com.AsignaEmpresa((Object[])pDataIN);
             }
 
             catch (System.ServiceModel.FaultException e)
@@ -588,9 +579,8 @@ namespace KNmPlacaBD
 
             try
             {
-                var pDataIN1 = (Object[])pDataIN;
                 Object[] pDataOUT1;
-                var retvar = com.EjecutarSQL(pDataIN1, out pDataOUT1, out pStError);
+                var retvar = com.EjecutarSQL((Object[])pDataIN, out pDataOUT1, out pStError);
                 pDataOUT = pDataOUT1;
                 return retvar;
             }
@@ -605,11 +595,8 @@ namespace KNmPlacaBD
                 // attempt before the link failed, it runs twice.
                 InicializaServer();
 
-                // The cast is repeated because the variable from the try block is out of scope
-                // here.
-                var pDataIN1 = (Object[])pDataIN;
                 Object[] pDataOUT1;
-                var retvar = com.EjecutarSQL(pDataIN1, out pDataOUT1, out pStError);
+                var retvar = com.EjecutarSQL((Object[])pDataIN, out pDataOUT1, out pStError);
                 pDataOUT = pDataOUT1;
                 return retvar;
               
